@@ -1,0 +1,41 @@
+using UnityEngine;
+
+public class Doppelganger : PowerUp {
+
+  public Renderer doppelgangerRenderer;
+  public Material doppelgangerMaterial;
+
+  public override void Finish()
+  {
+
+    opponentTeam.ToggleDoppelganger(false);
+    // The end poof happens on Finish only, not on Abort.
+    powerUpManager.MakePoof(powerUpTransform.position);
+
+  }
+
+  public override void Abort()
+  {
+    opponentTeam.ToggleDoppelganger(false);
+  }
+
+  void Blink()
+  {
+    soundAndAnimation.SwitchAnimationState(5,2);
+  }
+  public override void StartEffect()
+  {
+     Vector3 position = opponentTeam.ToggleDoppelganger(true);
+     powerUpManager.MakePoof(position);
+
+     powerUpManager.BallToClosest();
+
+     doppelgangerRenderer.material = doppelgangerMaterial;
+
+     soundAndAnimation.SwitchAnimationState(5,0);
+
+     // Invoked by method name, so renaming Blink breaks it. The pending call is not cancelled by
+     // Finish or Abort.
+     Invoke("Blink",4.5f);
+  }
+}
