@@ -237,12 +237,12 @@ public class Referee : MonoBehaviour
 
         if (b)
         {
-            // Ice sets agility to 20 and ending it sets it to 1; the field starts at 20.
-            agility = STANDARD_AGILITY;
+            // Ice drops agility to 1, so the referee slides; ending it restores the standard 20.
+            agility = 1;
         }
         else
         {
-            agility = 1;
+            agility = STANDARD_AGILITY;
         }
     }
 

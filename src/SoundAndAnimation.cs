@@ -8,6 +8,13 @@ using UnityEngine.SceneManagement;
 /// </summary>
 public class SoundAndAnimation : MonoBehaviour
 {
+    // Indices into animationMaterials.
+    public const int REFEREE_RUNNING = 0, REFEREE_WINNING = 1, EXTRA_SOLDIERS = 2;
+    // Rows of the sprite sheets.
+    public const int NORMAL = 0, LOOP = 2, LOOP_SOUND = 3;
+    // Slot in powerupLoop.
+    public const int MAGNET = 0;
+
     public Material[] animationMaterials;
     public AudioClip[] musicLoops;
     public int[] musicLoopSpeeds;
