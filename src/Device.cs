@@ -48,7 +48,13 @@ public class Device
 			Debug.Log("The field is not shown yet.");
 			return;
 		}
-		Input.Press(Camera.main.WorldToScreenPoint(new Vector3(x, 0, z)));
+		Vector3 screenPoint = Camera.main.WorldToScreenPoint(new Vector3(x, 0, z));
+		if(!new Rect(0, 0, Screen.width, Screen.height).Contains(screenPoint))
+		{
+			Debug.Log("The point " + x + " " + z + " is not on the screen.");
+			return;
+		}
+		Input.Press(screenPoint);
 		Engine.Frame();
 		Wait(seconds);
 		Input.Release();

@@ -136,7 +136,7 @@ public static class Scenes
 		Sound sound = Make("Sound", null, Vector3.zero).AddComponent<Sound>();
 
 		// Cameras
-		GameObject cameraObject = Make("Main Camera", null, new Vector3(0, 1.6f, -1.5f), typeof(Camera), typeof(TransitionEffect));
+		GameObject cameraObject = Make("Main Camera", null, new Vector3(0, 1.4f, -1.3f), typeof(Camera), typeof(TransitionEffect));
 		cameraObject.tag = "MainCamera";
 		cameraObject.transform.eulerAngles = new Vector3(50, 0, 0);
 		Camera camera = cameraObject.GetComponent<Camera>();
@@ -250,7 +250,9 @@ public static class Scenes
 		GameObject opponentPrefab = Trigger("Opponent", null, Vector3.zero, 10, 0.05f);
 		opponentPrefab.GetComponent<Renderer>().sharedMaterial = opponentTeam.opponentMaterial;
 		opponentPrefab.AddComponent<MeshFilter>();
-		opponentPrefab.AddComponent<Opponent>().opponentSkinTypes = new Mesh[] { new Mesh(), new Mesh() };
+		Opponent opponent = opponentPrefab.AddComponent<Opponent>();
+		opponent.opponentSkinTypes = new Mesh[] { new Mesh(), new Mesh() };
+		opponent.standardOpponentMaterial = opponentTeam.opponentMaterial;
 		opponentTeam.opponentPrefab = Engine.KeepAsPrefab(opponentPrefab);
 		game.opponentTeam = opponentTeam;
 		ball.opponentTeam = opponentTeam;

@@ -101,7 +101,11 @@ namespace UnityEngine.Purchasing
             bool paid = payNext;
             payNext = false;
             if (paid) listener.ProcessPurchase(new PurchaseEventArgs { purchasedProduct = product });
-            else listener.OnPurchaseFailed(product, PurchaseFailureReason.PaymentDeclined);
+            else
+            {
+                Debug.Log("Store: the purchase of " + product.definition.id + " is not paid.");
+                listener.OnPurchaseFailed(product, PurchaseFailureReason.PaymentDeclined);
+            }
         }
 
         public T GetExtension<T>() where T : IStoreExtension => (T)(object)this;

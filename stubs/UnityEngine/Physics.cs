@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine's physics: rigidbodies under gravity held up by the field plane
 // y = 0, sphere and box colliders, trigger and collision messages when a rigidbody's collider
-// starts to overlap another enabled collider, and the velocity reflected off solid ones.
+// starts to overlap another enabled collider, and the velocity reflected off solid ones with a
+// bounciness of 0.6 (a full reflection and the ball's own 30% speed-up would grow without end).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -72,7 +73,7 @@ namespace UnityEngine
     public static class Physics
     {
         public static Vector3 gravity = new Vector3(0, -9.81f, 0);
-        const float MaxMove = 0.01f;
+        const float MaxMove = 0.01f, Bounciness = 0.6f;
 
         internal static void Step(float dt)
         {
@@ -81,7 +82,7 @@ namespace UnityEngine
             var colliders = Engine.components.OfType<Collider>().ToList();
             foreach (Rigidbody body in bodies)
             {
-                int steps = Math.Clamp((int)Math.Ceiling(body.velocity.magnitude * dt / MaxMove), 1, 50);
+                int steps = Math.Clamp((int)Math.Ceiling(body.velocity.magnitude * dt / MaxMove), 1, 500);
                 for (int i = 0; i < steps && !body.destroyed; i++)
                 {
                     Move(body, dt / steps);
@@ -127,7 +128,7 @@ namespace UnityEngine
                 {
                     Vector3 before = body.velocity;
                     float into = Vector3.Dot(before, normal);
-                    if (into < 0) body.velocity = before - 2 * into * normal;
+                    if (into < 0) body.velocity = before - (1 + Bounciness) * into * normal;
                     var collision = new Collision { collider = other, impactForceSum = (body.velocity - before) * body.mass, relativeVelocity = before };
                     SendToAll(body.gameObject, "OnCollisionEnter", collision);
                 }
