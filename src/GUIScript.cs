@@ -165,6 +165,7 @@ public class GUIScript : MonoBehaviour
 	
 	public void StartGame(Color color)
 	{
+		state = STANDARD;
 		// Level type 10 uses the given colour; others index opponentColors, which must cover every
 		// other level type.
 		if(Progress.instance.levelType == 10)
