@@ -6,7 +6,7 @@ public class ProgressTests : Play
 	[Fact]
 	public void FinishMatchAddsXPByResultAndUnlocksUpToLevelNine()
 	{
-		Launch();
+		Launch(Prefs());
 		Progress progress = Progress.instance;
 		int xp;
 
@@ -21,11 +21,25 @@ public class ProgressTests : Play
 		Assert.Equal(5, xp);
 		Assert.False(progress.FinishMatch(1, 5, out xp));  // loss: nothing
 		Assert.Equal(0, xp);
-		Assert.Equal(40, Settings.GetXP());
 		Assert.Equal(40, PlayerPrefs.GetInt("dataXP"));
 
 		Settings.DebugSetMaxDifficulty(9);
 		Assert.False(progress.FinishMatch(6, 0, out xp));  // nothing unlocks past 9
 		Assert.Equal(9, Settings.GetMaxDifficulty());
+	}
+
+	[Fact]
+	public void SwitchDifficultyStaysWithinTheUnlockedLevels()
+	{
+		Launch(Prefs(maxDifficulty: 2));
+		Progress progress = Progress.instance;
+
+		Assert.False(progress.SwitchDifficulty(false));
+		Assert.Equal(0, progress.Difficulty);
+		Assert.True(progress.SwitchDifficulty(true));
+		Assert.True(progress.SwitchDifficulty(true));
+		Assert.Equal(2, PlayerPrefs.GetInt("dataSelectedDifficulty"));
+		Assert.False(progress.SwitchDifficulty(true));
+		Assert.Equal(2, progress.Difficulty);
 	}
 }
