@@ -85,13 +85,7 @@ public class MatchTests : Play
 	public void SixRoundsEndTheMatchWithXPUnlockAndAnAd()
 	{
 		Launch(Prefs());
-		StartMatch();
-		for(int round = 0; round < 6; round++)
-		{
-			ShootAt(Get("Referee"));
-			device.Wait(2.5f);
-		}
-		device.Wait(1);
+		WinMatch();
 
 		Assert.Equal(Game.MATCH_FINISHED, Game.state);
 		Assert.Equal("6", Text("PlayerScoreText"));

@@ -82,6 +82,18 @@ public abstract class Play : IDisposable
 		device.Wait(0.2f);
 	}
 
+	/// <summary>Plays a match from the title: six referee hits.</summary>
+	protected void WinMatch()
+	{
+		StartMatch();
+		for(int round = 0; round < 6; round++)
+		{
+			ShootAt(Get("Referee"));
+			device.Wait(2.5f);
+		}
+		device.Wait(1);
+	}
+
 	public void Dispose()
 	{
 		Console.SetOut(console);
