@@ -81,6 +81,8 @@ public class Game : MonoBehaviour
 			{
 				if(catapult)
 				{
+					// Releases the frozen ball, then launches it toward the point.
+					ball.MakeCatapult(false);
 					if(ball.Catapult(point))
 					{
 						powerUpManager.ShootCatapult();

@@ -52,6 +52,23 @@ public class PowerUpTests : Play
 	}
 
 	[Fact]
+	public void UnderTheCatapultATapLaunchesTheBallOverThePlayersTowardIt()
+	{
+		Launch(Prefs(maxDifficulty: 9));
+		StartMatch();
+		Get("Referee").position = new Vector3(50, 0, 0);
+		PowerUpManager manager = Find<PowerUpManager>();
+		SetField(manager, "currentPowerUp", 7);
+		manager.PickUp();
+		device.Tap(0.5f, 0.3f);
+		device.Wait(0.5f);
+		Assert.InRange(Pos("Ball").y, 0.5f, 1.5f);
+		Assert.Equal(Pos("CatapultOpen"), new Vector3(-0.02f, 0, -0.04f));
+		device.Wait(0.5f);
+		Assert.InRange(Vector3.Distance(Pos("Ball"), new Vector3(0.5f, 0, 0.3f)), 0, 0.1f);
+	}
+
+	[Fact]
 	public void PowerUpsOfTheUnlockedLevelsSpawnVanishAndArePickedByTheBall()
 	{
 		Launch(Prefs());
