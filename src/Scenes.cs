@@ -53,24 +53,17 @@ public static class Scenes
 		return AudioClip.Create(name, (int)(44100 * seconds), 1, 44100, false);
 	}
 
-	static AudioClip[] Clips(string name, int count)
+	/// <summary>
+	/// count placeholders named name0, name1 and so on.
+	/// </summary>
+	static T[] Many<T>(string name, int count, Func<string, T> make)
 	{
-		AudioClip[] clips = new AudioClip[count];
+		T[] made = new T[count];
 		for(int i = 0; i < count; i++)
 		{
-			clips[i] = Clip(name + i);
+			made[i] = make(name + i);
 		}
-		return clips;
-	}
-
-	static Material[] Mats(string name, int count)
-	{
-		Material[] materials = new Material[count];
-		for(int i = 0; i < count; i++)
-		{
-			materials[i] = Mat(name + i);
-		}
-		return materials;
+		return made;
 	}
 
 	static GameObject UI(string name, Transform parent, float x, float y, float w, float h, params Type[] types)
@@ -198,14 +191,14 @@ public static class Scenes
 		AudioSource[] sources = soundAndAnimation.GetComponents<AudioSource>();
 		sources[1].loop = true;
 		sources[4].clip = Clip("bing");
-		soundAndAnimation.animationMaterials = Mats("Animation", 6);
+		soundAndAnimation.animationMaterials = Many("Animation", 6, Mat);
 		soundAndAnimation.musicLoopSpeeds = new int[] { 120, 128 };
 		soundAndAnimation.ball = ball;
-		soundAndAnimation.opponentMean = Clips("opponentMean", 2);
-		soundAndAnimation.playerHit = Clips("playerHit", 2);
-		soundAndAnimation.roundLost = Clips("roundLost", 2);
-		soundAndAnimation.powerupLoop = Clips("powerupLoop", 2);
-		soundAndAnimation.powerupSfx = Clips("powerupSfx", 2);
+		soundAndAnimation.opponentMean = Many("opponentMean", 2, name => Clip(name));
+		soundAndAnimation.playerHit = Many("playerHit", 2, name => Clip(name));
+		soundAndAnimation.roundLost = Many("roundLost", 2, name => Clip(name));
+		soundAndAnimation.powerupLoop = Many("powerupLoop", 2, name => Clip(name));
+		soundAndAnimation.powerupSfx = Many("powerupSfx", 2, name => Clip(name));
 		soundAndAnimation.ballHit = Clip("ballHit");
 		soundAndAnimation.ballArrive = Clip("ballArrive");
 		soundAndAnimation.hitReferee = Clip("hitReferee");
@@ -363,7 +356,7 @@ public static class Scenes
 		guiScript.refereeArrowTransform = Shape("RefereeArrow", null, new Vector3(100, 150, 0)).transform;
 		guiScript.gethimMaterial = Mat("GetHim");
 		guiScript.gethimTransform = Shape("GetHim", null, Vector3.zero, guiScript.gethimMaterial, false).transform;
-		guiScript.pointsMaterial = Mats("Points", 2);
+		guiScript.pointsMaterial = Many("Points", 2, Mat);
 		guiScript.pointsPrefab = Engine.KeepAsPrefab(Shape("Points", null, Vector3.zero));
 		guiScript.opponentColors = new Color[10];
 		for(int i = 0; i < 10; i++)

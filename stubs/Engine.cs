@@ -243,7 +243,7 @@ namespace UnityStandIn
                 var k = (Component)c.CloneShallow();
                 k.gameObject = g;
                 k.order = counter++;
-                if (k is MonoBehaviour m) { m.awoken = m.started = false; m.update = m.lateUpdate = null; }
+                if (k is MonoBehaviour m) { m.awoken = m.started = false; }
                 if (k is Transform t) { t._parent = null; t.children = new List<Transform>(); g.transform = t; }
                 g.components.Add(k);
                 map[c] = k;

@@ -20,7 +20,6 @@ namespace UnityEngine
         public Vector3 velocity { get; set; }
         public Vector3 angularVelocity { get; set; }
         public float mass { get; set; } = 1;
-        public bool useGravity { get; set; } = true;
         public float sleepVelocity { get; set; }
         public float sleepAngularVelocity { get; set; }
         public RigidbodyConstraints constraints { get; set; }
@@ -65,9 +64,7 @@ namespace UnityEngine
     public class Collision
     {
         public Collider collider { get; internal set; }
-        public GameObject gameObject => collider.gameObject;
         public Vector3 impactForceSum { get; internal set; }
-        public Vector3 relativeVelocity { get; internal set; }
     }
 
     public static class Physics
@@ -82,11 +79,12 @@ namespace UnityEngine
             var colliders = Engine.components.OfType<Collider>().ToList();
             foreach (Rigidbody body in bodies)
             {
+                Collider own = body.GetComponent<Collider>();
                 int steps = Math.Clamp((int)Math.Ceiling(body.velocity.magnitude * dt / MaxMove), 1, 500);
                 for (int i = 0; i < steps && !body.destroyed; i++)
                 {
                     Move(body, dt / steps);
-                    Contacts(body, colliders);
+                    Contacts(body, own, colliders);
                 }
             }
         }
@@ -98,7 +96,7 @@ namespace UnityEngine
                 body.velocity = Vector3.zero;
                 return;
             }
-            if (body.useGravity) body.velocity += gravity * dt;
+            body.velocity += gravity * dt;
             Vector3 p = body.position + body.velocity * dt;
             if (p.y < 0)
             {
@@ -109,9 +107,8 @@ namespace UnityEngine
             body.position = p;
         }
 
-        static void Contacts(Rigidbody body, List<Collider> colliders)
+        static void Contacts(Rigidbody body, Collider own, List<Collider> colliders)
         {
-            Collider own = body.GetComponent<Collider>();
             if (own == null || !own.Live) { body.touching.Clear(); return; }
             foreach (Collider other in colliders)
             {
@@ -129,7 +126,7 @@ namespace UnityEngine
                     Vector3 before = body.velocity;
                     float into = Vector3.Dot(before, normal);
                     if (into < 0) body.velocity = before - (1 + Bounciness) * into * normal;
-                    var collision = new Collision { collider = other, impactForceSum = (body.velocity - before) * body.mass, relativeVelocity = before };
+                    var collision = new Collision { collider = other, impactForceSum = (body.velocity - before) * body.mass };
                     SendToAll(body.gameObject, "OnCollisionEnter", collision);
                 }
                 if (body.destroyed) return;
