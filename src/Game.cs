@@ -73,7 +73,8 @@ public class Game : MonoBehaviour
 		if(Input.GetMouseButtonDown(0) && !ScoreGUI.instance.CheckUITouched())
 		{
 			Vector3 point = GetFieldPoint();
-			if(state == TITLE_SCREEN)
+			// The title only takes a tap once the intro has ended and shown it.
+			if(state == TITLE_SCREEN && FindObjectOfType<Intro>() == null)
 			{
 				StartMatch();
 			}
@@ -214,14 +215,15 @@ public class Game : MonoBehaviour
 	{
 		int xpAdd;
 		bool win = playerScore > opponentScore;
+		// Raised before Progress moves the level up, so listeners see the level that was played.
+		if(OnFinishMatch != null)
+		{
+			OnFinishMatch(win);
+		}
 		bool unlocked = Progress.instance.FinishMatch(playerScore, opponentScore, out xpAdd);
 		if(win && opponentScore == 0)
 		{
 			Settings.ReportPerfectGame();
-		}
-		if(OnFinishMatch != null)
-		{
-			OnFinishMatch(win);
 		}
 
 		if(unlocked)

@@ -28,7 +28,9 @@ public class LaunchTests : Play
 		Assert.Equal(Game.TITLE_SCREEN, Game.state);
 		Assert.Equal(2, Log.Split("Loading live ad request. NPA settings 1").Length - 1);
 
-		Launch();
+		Launch(wait: 1.05f);
+		device.Tap(0, 0);   // during the intro, before the title shows
+		device.Wait(3);
 		Assert.Equal(Game.TITLE_SCREEN, Game.state);
 		Assert.False(Shown("DialogText"));
 	}

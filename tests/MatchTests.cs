@@ -95,7 +95,7 @@ public class MatchTests : Play
 		Assert.Equal(1, PlayerPrefs.GetInt("dataMaxDifficulty"));
 		Assert.Contains("NEXT UNLOCK  50", Text("XPDetailText"));
 		Assert.True(Shown("UnlockPowerupText"));
-		Assert.Contains("Analytics event: Match finished {wins: True, difficulty: 1}", Log);
+		Assert.Contains("Analytics event: Match finished {wins: True, difficulty: 0}", Log);
 
 		device.Press("ContinueButton");
 		device.Wait(1);

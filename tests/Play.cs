@@ -28,7 +28,7 @@ public abstract class Play : IDisposable
 		$"dataInit=1\ndataMusicOn=1\ndataSFXOn=1\ndataCountSnapshots=1\ndataNPA={npa}\ndataMaxDifficulty={maxDifficulty}\n" +
 		$"dataSelectedDifficulty={selected}\ndataTutorialStep={tutorialStep}\n";
 
-	protected Device Launch(string prefs = null, int seed = 1)
+	protected Device Launch(string prefs = null, int seed = 1, float wait = 4)
 	{
 		Console.SetOut(output);
 		Engine.Reset();
@@ -36,7 +36,7 @@ public abstract class Play : IDisposable
 		Engine.DataPath = dataPath;
 		if(prefs != null) File.WriteAllText(Path.Combine(dataPath, "PlayerPrefs.txt"), prefs);
 		device = Device.Launch(seed);
-		device.Wait(4);
+		device.Wait(wait);
 		return device;
 	}
 
