@@ -145,6 +145,9 @@ public class Tutorial : MonoBehaviour
 
 	public bool StartMatch()
 	{
+		// The level of the match being played, and the saved step the check below decides on.
+		level = Progress.instance.Difficulty;
+		tutorialStep = Settings.GetTutorial();
 		// Always scheduled; StartTutorial itself does nothing once four steps are done.
 		Invoke("StartTutorial", 0.5f);
 

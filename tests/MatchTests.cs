@@ -142,6 +142,21 @@ public class MatchTests : Play
 		ShootAt(UnityEngine.Object.FindObjectsOfType<PowerUp>().First(p => p.GetComponent<Collider>().enabled).transform);
 		device.Wait(1.5f);
 		Assert.Equal(3, PlayerPrefs.GetInt("dataTutorialStep"));
+
+		Settings.DebugSetMaxDifficulty(1);   // unlocked; step 3 ends by a referee hit at level 1
+		device.Press("PauseButton");
+		device.Press("Button2");
+		device.Wait(3);
+		device.Press("OptionsButton");
+		device.Press("DifficultyUp");
+		device.Press("OptionsCloseButton");
+		device.Wait(1);
+		StartMatch();
+		device.Wait(1);
+		ShootAt(Get("Referee"));
+		device.Wait(2.5f);
+		Assert.Equal(4, PlayerPrefs.GetInt("dataTutorialStep"));
+		Assert.Contains("All tutorials played.", Log);
 	}
 
 	[Fact]
@@ -173,7 +188,7 @@ public class MatchTests : Play
 	[Fact]
 	public void DuringPlayTheIndicatorsArrowAndGetHimMarkerShow()
 	{
-		Launch(Prefs(maxDifficulty: 1, selected: 1));
+		Launch(Prefs());
 		StartMatch();
 		Assert.True(Get("GetHim").GetComponent<Renderer>().enabled);
 		Get("Referee").position = new Vector3(1, 0, 0);
