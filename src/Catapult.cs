@@ -3,6 +3,7 @@ using UnityEngine;
 public class Catapult : PowerUp {
 
   float originalFOV;
+  bool launched;
   public Transform catapult;
   public Transform catapultOpen;
 
@@ -13,6 +14,11 @@ public class Catapult : PowerUp {
     Camera.main.fieldOfView = originalFOV;
 
     ball.MakeCatapult(false);
+    // Time ran out before a launch: the ball is handed on, as Remote does.
+    if(!launched)
+    {
+      ball.ShotAtClosestPlayer();
+    }
     game.ToggleCatapult(false);
     opponentTeam.ToggleCatapult(false);
     opponentTeam.ToggleWait(false);
@@ -39,6 +45,7 @@ public class Catapult : PowerUp {
 
   public void ShootCatapult()
   {
+    launched = true;
     // The open model replaces the closed one at the same spot.
     catapultOpen.position = catapult.position;
     catapult.position = new Vector3(-200,-200,-200);
@@ -49,6 +56,7 @@ public class Catapult : PowerUp {
 
     // Store the FOV before it is overridden to 64 below.
     originalFOV = Camera.main.fieldOfView;
+    launched = false;
 
     ball.MakeCatapult(true);
     game.ToggleCatapult(true);

@@ -52,7 +52,7 @@ public class PowerUpTests : Play
 	}
 
 	[Fact]
-	public void UnderTheCatapultATapLaunchesTheBallOverThePlayersTowardIt()
+	public void UnderTheCatapultATapLaunchesTheBallOverThePlayersTowardItAndLeftAloneItGoesOn()
 	{
 		Launch(Prefs(maxDifficulty: 9));
 		StartMatch();
@@ -66,6 +66,13 @@ public class PowerUpTests : Play
 		Assert.Equal(Pos("CatapultOpen"), new Vector3(-0.02f, 0, -0.04f));
 		device.Wait(0.5f);
 		Assert.InRange(Vector3.Distance(Pos("Ball"), new Vector3(0.5f, 0, 0.3f)), 0, 0.1f);
+
+		device.Wait(4);   // the landed ball is lost; the next round starts
+		manager.PickUp();
+		device.Wait(manager.catapult.GetTimeForNextAction() + 0.5f);
+		Assert.True(Ball.IsShootable());
+		Assert.NotEqual(10, Game.GetClosestPlayerIndex(Pos("Ball")));
+		Assert.Equal(Game.STANDARD, Game.state);
 	}
 
 	[Fact]
