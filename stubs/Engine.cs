@@ -18,7 +18,7 @@ namespace UnityStandIn
         public const float FrameSeconds = 1f / 60f;
 
         /// <summary>Where PlayerPrefs and Application.persistentDataPath live.</summary>
-        public static string DataPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "ballgame");
+        public static string DataPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), "ballgame");
 
         /// <summary>Exceptions thrown by the game's callbacks since the start.</summary>
         public static int ExceptionCount;
@@ -317,7 +317,7 @@ namespace UnityStandIn
 
             List<MonoBehaviour> starting;
             while ((starting = behaviours.Where(m => m.awoken && !m.started && m.isActiveAndEnabled).ToList()).Count > 0)
-                foreach (MonoBehaviour m in starting)
+                foreach (MonoBehaviour m in starting.Where(m => m.isActiveAndEnabled))
                 {
                     m.started = true;
                     Send(m, "Start");

@@ -49,8 +49,11 @@ public class MenuTests : Play
 	[Fact]
 	public void TogglesStoreMusicSoundAndDataSharing()
 	{
-		Launch(Prefs());
+		Launch();
+		device.Press("Button1");   // agree at first launch
+		device.Wait(1);
 		device.Press("OptionsButton");
+		Assert.True(Get("ShareDataToggle").GetComponent<ToggleButton>().toggleImage.enabled);
 		device.Press("MusicToggle");
 		Assert.Equal(0, PlayerPrefs.GetInt("dataMusicOn"));
 		Assert.True(Source(1).mute);
