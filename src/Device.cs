@@ -116,6 +116,11 @@ public class Device
 	{
 		StringBuilder s = new StringBuilder();
 		Canvas canvas = Object.FindObjectOfType<Canvas>();
+		// Nothing is shown before "Main" has loaded.
+		if(canvas == null)
+		{
+			return string.Empty;
+		}
 		foreach(Text t in Object.FindObjectsOfType<Text>())
 		{
 			if(t.enabled && canvas.enabled && t.text.Length > 0)

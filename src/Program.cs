@@ -8,7 +8,13 @@ public static class Program
 {
 	public static void Main(string[] args)
 	{
-		Device device = Device.Launch(args.Length > 0 ? int.Parse(args[0]) : Environment.TickCount);
+		int seed = Environment.TickCount;
+		if(args.Length > 0 && !int.TryParse(args[0], out seed))
+		{
+			Console.WriteLine("The seed must be a whole number: " + args[0]);
+			return;
+		}
+		Device device = Device.Launch(seed);
 		string line;
 		while((line = Console.ReadLine()) != null)
 		{
