@@ -64,14 +64,15 @@ public class Tokens : MonoBehaviour
         // Between zero and five tokens per placement; zero leaves everything parked off the table.
         int tokensLeft = UnityEngine.Random.Range(0, 6);
 
-        // Caps placement attempts at 100 rounds; each round ends only once one token is placed.
-        for (int tries = 0, j = 0; tries < 100 && j < tokensLeft; tries++)
+        // Caps placement at 100 attempts in all; each round ends once one token is placed.
+        int j = 0;
+        for (int tries = 0; tries < 100 && j < tokensLeft; tries++)
         {
             bool success = false;
 
-            // This inner loop keeps trying until something fits, so with fewer than two players or
-            // no valid pair it never exits.
-            while (!success)
+            // This inner loop keeps trying until something fits; each try counts toward the cap, so
+            // with fewer than two players or no valid pair it gives up.
+            while (!success && ++tries < 100)
             {
                 int p1 = UnityEngine.Random.RandomRange(0, playerTransform.Length);
                 int p2 = UnityEngine.Random.RandomRange(0, playerTransform.Length);
@@ -125,14 +126,14 @@ public class Tokens : MonoBehaviour
                 tokenTransform[j].position = pos;
                 hexagonTransform[j++].position = pos;
             }
+        }
 
-            // Everything past the last placed token is parked at 200,200,200, outside the play
-            // area.
-            for (int i = j; i < tokenTransform.Length; i++)
-            {
-                tokenTransform[i].position = new Vector3(200, 200, 200);
-                hexagonTransform[i].position = new Vector3(200, 200, 200);
-            }
+        // Everything past the last placed token is parked at 200,200,200, outside the play
+        // area.
+        for (int i = j; i < tokenTransform.Length; i++)
+        {
+            tokenTransform[i].position = new Vector3(200, 200, 200);
+            hexagonTransform[i].position = new Vector3(200, 200, 200);
         }
     }
 

@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Threading.Tasks;
 using UnityEngine;
 using Xunit;
 
@@ -93,6 +94,10 @@ public class RulesTests : Play
 					&& (0.5f * (a.position + b.position) - token).sqrMagnitude < 1e-6f));
 				Assert.All(placed.Where(o => o != token), o => Assert.True((o - token).sqrMagnitude >= 0.05f));
 			}
+		}
+		for(int placing = 0; placing < 3; placing++)   // with one player no pair fits: it gives up
+		{
+			Assert.True(Task.Run(() => tokens.Place(new[] { players[0] }, null)).Wait(5000));
 		}
 	}
 }
