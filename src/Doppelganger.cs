@@ -8,6 +8,7 @@ public class Doppelganger : PowerUp {
   public override void Finish()
   {
 
+    CancelInvoke("Blink");
     opponentTeam.ToggleDoppelganger(false);
     // The end poof happens on Finish only, not on Abort.
     powerUpManager.MakePoof(powerUpTransform.position);
@@ -16,6 +17,7 @@ public class Doppelganger : PowerUp {
 
   public override void Abort()
   {
+    CancelInvoke("Blink");
     opponentTeam.ToggleDoppelganger(false);
   }
 
@@ -34,8 +36,7 @@ public class Doppelganger : PowerUp {
 
      soundAndAnimation.SwitchAnimationState(5,0);
 
-     // Invoked by method name, so renaming Blink breaks it. The pending call is not cancelled by
-     // Finish or Abort.
+     // Invoked by method name, so renaming Blink breaks it. Finish and Abort cancel the pending call.
      Invoke("Blink",4.5f);
   }
 }

@@ -18,6 +18,7 @@ public class Reinforcements : PowerUp
             soldierTransform[i].GetComponent<Renderer>().enabled = false;
         }
 
+        CancelInvoke("StartBlink");
         ball.RemoveSoliders();
     }
 
@@ -29,6 +30,7 @@ public class Reinforcements : PowerUp
             soldierTransform[i].GetComponent<Renderer>().enabled = false;
         }
 
+        CancelInvoke("StartBlink");
         ball.RemoveSoliders();
     }
 
@@ -49,9 +51,8 @@ public class Reinforcements : PowerUp
         {
             // Spreads the soldiers evenly on an ellipse: with 4 soldiers a = 0, π/2, π, 3π/2.
             float a = 2 * Mathf.PI * i / soldierTransform.Length;
-            // The ellipse is centred on the origin, not on playerMedian, and uses 70% of the
-            // player extents.
-            soldierTransform[i].position = new Vector3(Mathf.Sin(a) * e.x, 0, Mathf.Cos(a) * e.z);
+            // The ellipse is centred on playerMedian and uses 70% of the player extents.
+            soldierTransform[i].position = playerMedian + new Vector3(Mathf.Sin(a) * e.x, 0, Mathf.Cos(a) * e.z);
             powerUpManager.MakePoof(soldierTransform[i].position);
             soldierTransform[i].GetComponent<Renderer>().enabled = true;
         }

@@ -18,7 +18,7 @@ public class PowerUpTests : Play
 		() => Time.timeScale == 0.2f && Source(1).pitch == 0.5f && Camera.main.replacementShader != null,
 		() => Pos("Tree0").x != 450 && Find<OpponentTeam>().GetPositions()[0].gameObject.layer == 16,
 		() => Camera.main.fieldOfView == 64 && Pos("CatapultModel").x != -200,
-		() => Enabled("Soldier0") && Pos("Soldier0").x < 50,
+		() => Enabled("Soldier0") && Vector3.Distance((Pos("Soldier0") + Pos("Soldier2")) / 2, Game.GetPlayerMedian()) < 0.001f,
 		() => Find<Order>().fieldMaterial.GetTexture("_Lines") == Find<Order>().orderedLines && Pos("Player0") == new Vector3(-1.336f, 0, -0.905f),
 		() => Get("Doppelganger").GetComponent<Collider>().enabled,
 		() => Enabled("TrophyModel") && Get("TrophyModel").GetComponent<ParticleSystem>().isPlaying,
