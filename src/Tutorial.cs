@@ -115,10 +115,10 @@ public class Tutorial : MonoBehaviour
 
 	private void InvokeNextStep()
 	{
-		if(tutorialActive)
+		if(tutorialActive && running)
 		{
-			// Stopping here keeps Update from moving arrows or advancing again during the one
-			// second delay.
+			// Stopping here keeps Update, and a second hit or pickup, from moving arrows or
+			// advancing again during the one second delay.
 			running = false;
 			for(int i = 0; i < 11; ++i)
 			{

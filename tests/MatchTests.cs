@@ -135,6 +135,7 @@ public class MatchTests : Play
 		Assert.Equal(1, PlayerPrefs.GetInt("dataTutorialStep"));
 
 		ShootAt(Get("Referee"));
+		Find<Tutorial>().RefereeHit();   // a second hit within the step's delay counts once
 		device.Wait(2.5f);
 		Assert.Equal(2, PlayerPrefs.GetInt("dataTutorialStep"));
 
