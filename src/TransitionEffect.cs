@@ -22,4 +22,9 @@ public class TransitionEffect : MonoBehaviour
         }
         Graphics.Blit(savedFrame, destination);
     }
+
+    void OnDestroy()
+    {
+        DestroyImmediate(savedFrame);
+    }
 }
