@@ -61,7 +61,11 @@ public class Ads : MonoBehaviour
         // Debug builds use the test ad unit.
         string adUnitId = UnityEngine.Debug.isDebugBuild ? adIDAndroidTest : adIDAndroidLive;
 
-        // Initialize an InterstitialAd.
+        // Releases the previous ad before a new InterstitialAd is initialized.
+        if (interstitial != null)
+        {
+            interstitial.Destroy();
+        }
         interstitial = new InterstitialAd(adUnitId);
 
         adOpen = false;

@@ -184,6 +184,7 @@ public class Dialog : MonoBehaviour {
 
 
             case TYPE.RESET:
+            case TYPE.TIME_MODE_INTRO:
                 StartCoroutine(FadeRoutine(false, false));
                 break;
 
@@ -248,6 +249,7 @@ public class Dialog : MonoBehaviour {
         }
 
         dialogParent.localScale = targetScale;
+        backgroundImage.color = new Color(0, 0, 0, targetBackgroundAlpha);
         foreach (UnityEngine.UI.MaskableGraphic g in allUIElements) {
             g.enabled = true;
         }

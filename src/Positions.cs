@@ -14,9 +14,9 @@ public static class Positions
  {
  Vector3[] p = new Vector3[10];
 
- // The int overload of Random.Range excludes its upper bound, so this gives 0..17, one per table
+ // The int overload of Random.Range excludes its upper bound, so this gives 0..18, one per table
  // row. Keep it equal to the row count.
- int r = Random.Range(0,18);
+ int r = Random.Range(0,19);
  Debug.Log("Using position set "+r);
  // Each axis gets its own random sign. One table row can therefore appear in four mirrored
  // variants.
@@ -69,7 +69,7 @@ public static class Positions
      /// picks, so every row must keep 10 entries. Adding or removing rows means changing its
      /// Random.Range bound as well.
      /// </summary>
-     static Vector3[,] positions = { //18 position sets
+     static Vector3[,] positions = { //19 position sets
      //1     2             3              4                 5               6                 7             8               9               10
         {new Vector3(-0.02f,-0.16f,-0.405f),new Vector3(-0.006666667f,-0.16f,0.34f),new Vector3(-0.39f,-0.16f,-0.375f),new Vector3(-0.38f,-0.16f,0.275f),    new Vector3(-0.6933333f,-0.16f,-0.33f),new Vector3(-0.72f,-0.16f,0.28f),    new Vector3(0.35f,-0.16f,-0.42f),new Vector3(0.35333332f,-0.16f,0.3f),new Vector3(0.72333336f,-0.16f,-0.42f),new Vector3(0.71f,-0.16f,0.275f)},
         {new Vector3(-0.01f,-0.16f,-0.525f),new Vector3(-0.39f,-0.16f,-0.265f),    new Vector3(-0.36333334f,-0.16f,0.31f) ,new Vector3(-0.73f,-0.16f,-0.125f),   new Vector3(-0.72333336f,-0.16f,0.485f),

@@ -120,9 +120,9 @@ public class Progress : MonoBehaviour
         {
             xpAdd = XP_ADD[Difficulty];
         }
-        else if (playerScore == opponentScore)
+        else if (playerScore == opponentScore && playerScore != 0)
         {
-            // A draw gives a third: at difficulty 3, round(150 / 3) = 50.
+            // A draw with goals gives a third: at difficulty 3, round(150 / 3) = 50.
             xpAdd = Mathf.RoundToInt(XP_ADD[Difficulty] * 0.3333333f);
         }
         else if (playerScore == 0 && opponentScore == 0)

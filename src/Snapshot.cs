@@ -31,6 +31,7 @@ public class Snapshot : MonoBehaviour {
         // ReadPixels copies from the active render texture, so this has to be set first.
         RenderTexture.active = renderTexture;
 
+        Destroy(snapShot);
         snapShot = new Texture2D(renderTexture.width, renderTexture.height);
         snapShot.ReadPixels(new Rect(0, 0, renderTexture.width, renderTexture.height), 0, 0, false);
         snapShot.Apply();
