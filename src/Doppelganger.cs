@@ -23,7 +23,7 @@ public class Doppelganger : PowerUp {
 
   void Blink()
   {
-    soundAndAnimation.SwitchAnimationState(5,2);
+    soundAndAnimation.SwitchAnimationState(5,SoundAndAnimation.LOOP);
   }
   public override void StartEffect()
   {
@@ -34,7 +34,7 @@ public class Doppelganger : PowerUp {
 
      doppelgangerRenderer.material = doppelgangerMaterial;
 
-     soundAndAnimation.SwitchAnimationState(5,0);
+     soundAndAnimation.SwitchAnimationState(5,SoundAndAnimation.NORMAL);
 
      // Invoked by method name, so renaming Blink breaks it. Finish and Abort cancel the pending call.
      Invoke("Blink",4.5f);

@@ -99,7 +99,7 @@ public class GUIScript : MonoBehaviour
 		else if (refereeArrowActive && Vector3.SqrMagnitude(refereeTransform.position - ballTransform.position) > 0.4f)
 		{
 			float angle = Mathf.Atan2(refereeTransform.position.x - ballTransform.position.x, refereeTransform.position.z - ballTransform.position.z);
-			refereeArrowTransform.eulerAngles = new Vector3(0, angle * 180 / 3.141592654f, 180);
+			refereeArrowTransform.eulerAngles = new Vector3(0, angle * 180 / Mathf.PI, 180);
 			// Placed 0.2 units from the ball towards the referee.
 			refereeArrowTransform.position = ballTransform.position + (refereeTransform.position - ballTransform.position).normalized * 0.2f;
 		}

@@ -34,9 +34,9 @@ public class Ice : PowerUp
     {
         opponentTeam.ToggleIce(true);
         iceField.GetComponent<Renderer>().enabled = true;
-        // Switches the running referee to animation state 2 while the ice lasts; Finish and Abort
-        // put it back to NORMAL.
-        soundAndAnimation.SwitchAnimationState(SoundAndAnimation.REFEREE_RUNNING, 2);
+        // Switches the running referee to the LOOP animation state while the ice lasts; Finish and
+        // Abort put it back to NORMAL.
+        soundAndAnimation.SwitchAnimationState(SoundAndAnimation.REFEREE_RUNNING, SoundAndAnimation.LOOP);
         powerUpManager.ShowMagicRenderer();
         soundAndAnimation.TogglePowerupLoop(true, 1);
 

@@ -26,9 +26,9 @@ public class OpponentTeam : MonoBehaviour {
 
   	void Start(){
   		// A fixed pool of 8 is always created; only the first opponentCount take part.
-  		opponentTransform = new Transform[8];
-  		opponent = new Opponent[8];
-    	for(int i = 0; i < 8; i++){
+  		opponentTransform = new Transform[MAX_OPPONENTS];
+  		opponent = new Opponent[MAX_OPPONENTS];
+    	for(int i = 0; i < MAX_OPPONENTS; i++){
   	  		GameObject g = Instantiate(opponentPrefab, new Vector3(110, 0, 0), Quaternion.Euler(new Vector3(270, 337.3439f, 0)));
         	opponentTransform[i] = g.transform;
     		opponentTransform[i].parent = transform;

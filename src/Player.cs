@@ -27,8 +27,8 @@ public class Player : MonoBehaviour {
 	}
 		
     void Update(){
-        // Drift only runs while game.state is 1 and the static move flag is set.
-        if (game.state != 1 || (Object)playerWithBall == this || !move)
+        // Drift only runs while game.state is STANDARD and the static move flag is set.
+        if (game.state != Game.STANDARD || (Object)playerWithBall == this || !move)
         {
             return;
         }

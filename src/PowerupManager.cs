@@ -154,8 +154,8 @@ public class PowerUpManager : MonoBehaviour {
 
    public void Reset()
    {
-      // 1 is POWERUP_RUNNING: an effect that is still active is aborted rather than finished.
-      if(state==1)
+      // An effect that is still active is aborted rather than finished.
+      if(state==POWERUP_RUNNING)
       {
          powerUp[currentPowerUp].Abort();
          state = DEFAULT;
@@ -196,7 +196,7 @@ public class PowerUpManager : MonoBehaviour {
    {
 
 
-      if(state==1)
+      if(state==POWERUP_RUNNING)
       {
          powerUp[currentPowerUp].Abort();
          state = DEFAULT;
