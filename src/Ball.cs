@@ -229,8 +229,7 @@ public class Ball : MonoBehaviour{
 
 	public bool IsShootable(){
 
-		var isShootable = state == PLAYER ? true : false;
-		return isShootable;
+		return state == PLAYER;
 	}
 
 	public void MakeBomb(bool b, bool explode){
@@ -249,8 +248,7 @@ public class Ball : MonoBehaviour{
 			// Restarts the free-flight timer so the bomb's release is timed like a new shot.
 			shotTime = Time.time;
 			rigidbody.constraints = RigidbodyConstraints.None;
-			Transform[] playerTFs;
-			playerTFs = game.GetPlayers();
+			Transform[] playerTFs = game.GetPlayers();
 			// Aims at the closest player, so the explosion always throws the ball toward a
 			// teammate.
 			Vector3 closestPlayer = playerTFs[game.GetClosestPlayerIndex(transform.position)].position;

@@ -72,7 +72,7 @@ public class GUIScript : MonoBehaviour
     	for(int i = 0; i < POINTS_NUM; i++)
     	{
     		// Created as a small pool of point popups that are reused in turn.
-    		GameObject pObj = (GameObject) Instantiate(pointsPrefab, new Vector3(200, 66, 0), Quaternion.Euler(20, 180, 180));
+    		GameObject pObj = Instantiate(pointsPrefab, new Vector3(200, 66, 0), Quaternion.Euler(20, 180, 180));
     		pointsTransform[i] = pObj.transform;
     		pointsTransformState[i] = 0;
     		pointsRenderer[i] = pObj.GetComponent<Renderer>();
@@ -115,7 +115,7 @@ public class GUIScript : MonoBehaviour
     		{
     			// Turned into camera space and back before projecting, then clamped to the screen
     			// edges.
-    			Vector3 viewPos = (camera.transform).InverseTransformPoint(playerRenderer[i].transform.position);
+    			Vector3 viewPos = camera.transform.InverseTransformPoint(playerRenderer[i].transform.position);
     			Vector3 projected = camera.WorldToViewportPoint(camera.transform.TransformPoint(viewPos));
     			projected.x = Mathf.Clamp(projected.x, 0.03f, 0.96f);
     			projected.y = Mathf.Clamp(projected.y, 0.042f, 0.95f);
@@ -137,7 +137,7 @@ public class GUIScript : MonoBehaviour
     			if(pointsTransformState[i] <= 0)
     			{
     				pointsTransformState[i] = 0;
-    				(pointsRenderer[i]).GetComponent<Renderer>().enabled = false;
+    				pointsRenderer[i].enabled = false;
     			}
     		}
     	}

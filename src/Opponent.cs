@@ -27,7 +27,7 @@ public class Opponent : MonoBehaviour {
             startPosition = transform.position;
             state = START;
             // Picks a random skin mesh each start; an empty opponentSkinTypes array throws here.
-            GetComponent<Renderer>().GetComponent<MeshFilter>().mesh = opponentSkinTypes[Random.Range(0, opponentSkinTypes.Length)];
+            GetComponent<MeshFilter>().mesh = opponentSkinTypes[Random.Range(0, opponentSkinTypes.Length)];
         }
         public void Init(Rigidbody ballRigidbody, int AIframe){
             this.AIframe = AIframe;

@@ -28,7 +28,7 @@ public class Player : MonoBehaviour {
 		
     void Update(){
         // Drift only runs while game.state is STANDARD and the static move flag is set.
-        if (game.state != Game.STANDARD || (Object)playerWithBall == this || !move)
+        if (game.state != Game.STANDARD || playerWithBall == this || !move)
         {
             return;
         }
@@ -37,7 +37,7 @@ public class Player : MonoBehaviour {
         transform.position = ((1f - Time.deltaTime * speed) * transform.position + Time.deltaTime * speed * targetPosition);
 
         // On average one new target per second, independent of frame rate.
-        if (Random.value < Time.deltaTime * 1)
+        if (Random.value < Time.deltaTime)
         {
             SetNewTargetPosition();
         }

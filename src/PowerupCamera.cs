@@ -30,7 +30,7 @@ public class PowerupCamera : MonoBehaviour {
 
         for(int i = 0; i < powerups.Length;i++)
         {
-            powerups[i] = Instantiate(powerupPrefab) as GameObject;
+            powerups[i] = Instantiate(powerupPrefab);
             powerups[i].transform.SetParent(transform);
             powerups[i].transform.localPosition = new Vector3(-b+i*dis,-0.04f,0.2f);
             powerups[i].transform.localEulerAngles = new Vector3(-100f,0,0f);
@@ -58,7 +58,7 @@ public class PowerupCamera : MonoBehaviour {
                 // Offsets select one cell of an atlas with four columns. Example: i = 5 gives u =
                 // 0.25 and v = -0.25, i.e. the second column of the second row.
                 float y = ((int) (i/4f))*0.25f*-1;
-                 powerups[i].GetComponent<Renderer>().material.SetTextureOffset("_MainTex",new Vector2((float)i*0.25f - (int) (i*0.25f),y));
+                 powerups[i].GetComponent<Renderer>().material.SetTextureOffset("_MainTex",new Vector2(i*0.25f - (int) (i*0.25f),y));
 
 
             }else{

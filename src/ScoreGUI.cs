@@ -63,7 +63,6 @@ public class ScoreGUI : MonoBehaviour
 		this.opponentColor = opponentColor;
 		opponentColor.a = 0.8f;
 		opponentScoreBackground.color = opponentColor;
-		Color c = Settings.GetColor();
 		meScoreBackground.color = Settings.GetColor();
 
 
