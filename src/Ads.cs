@@ -106,16 +106,16 @@ public class Ads : MonoBehaviour
             return;
         }
 
-        float lastAdTime = Time.time - lastAdShowTime;
+        float timeSinceLastAd = Time.time - lastAdShowTime;
 
         // At least 80 seconds must pass between shown ads.
-        if (lastAdTime < 80)
+        if (timeSinceLastAd < 80)
         {
-            Debug.Log("Skipping ad. Time since last: " + lastAdTime);
+            Debug.Log("Skipping ad. Time since last: " + timeSinceLastAd);
             return;
         }
 
-        Debug.Log("Time since last: " + lastAdTime + "   Try to show ad. Loaded: " + interstitial.IsLoaded());
+        Debug.Log("Time since last: " + timeSinceLastAd + "   Try to show ad. Loaded: " + interstitial.IsLoaded());
 
         // The time is stored before Show, so a failed show still starts the gap.
         lastAdShowTime = Time.time;

@@ -200,10 +200,10 @@ public class Ball : MonoBehaviour{
 				rigidbody.velocity *= -1;
 				spin = 0;
 			}else if (other.gameObject.layer == 18) { // token
-				int num;
+				int tokenIndex;
 				// The token number comes from the object name; a non-numeric name yields 0.
-				int.TryParse(other.gameObject.name, out num);
-				tokens.Take(num);
+				int.TryParse(other.gameObject.name, out tokenIndex);
+				tokens.Take(tokenIndex);
 			}
 			// Any trigger except the referee ends a catapult flight, including boundaries and
 			// tokens.

@@ -175,8 +175,8 @@ public class PowerUpManager : MonoBehaviour {
       ToggleLaser(false); //disable laser
 
       // Example: selected difficulty 5 gives 3 - 0.5 = 2.5, applied to power-up 1 only.
-      float des = 3f - Settings.GetSelectedDifficulty()*0.1f;
-      powerUp[1].SetTimeForNextAction(des);
+      float runningTime = 3f - Settings.GetSelectedDifficulty()*0.1f;
+      powerUp[1].SetTimeForNextAction(runningTime);
    }
 
    public void ToggleLaser(bool b)

@@ -225,9 +225,9 @@ public class SoundAndAnimation : MonoBehaviour
         musicSource.mute = true;
     }
 
-    public void SwitchAnimationState(int a, int state)
+    public void SwitchAnimationState(int materialIndex, int state)
     {
-        animationState[a] = state;
+        animationState[materialIndex] = state;
     }
 
     public void Pause(bool p)
