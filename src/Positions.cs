@@ -65,7 +65,7 @@ public static class Positions
  }
 
      /// <summary>
-     /// 18 rows of exactly 10 entries each. GetRandomPosition reads all 10 columns of the row it
+     /// 19 rows of exactly 10 entries each. GetRandomPosition reads all 10 columns of the row it
      /// picks, so every row must keep 10 entries. Adding or removing rows means changing its
      /// Random.Range bound as well.
      /// </summary>

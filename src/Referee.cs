@@ -183,8 +183,7 @@ public class Referee : MonoBehaviour
     {
         float angle = Vector3.Angle(dir, transform.position - ballRigidbody.position);
 
-        // STANDARD_AGILITY, 20, is used here as the angle in degrees.
-        if (distanceToBall < 1.5f && angle < STANDARD_AGILITY && !ice)
+        if (distanceToBall < 1.5f && angle < 20 && !ice)
         {
             Vector3 cross = Vector3.Cross(dir, transform.position - ballRigidbody.position);
             float ax = Vector3.Dot(cross, Vector3.up);
@@ -195,7 +194,7 @@ public class Referee : MonoBehaviour
             state = DODGING;
             return true;
         }
-        else if (angle > STANDARD_AGILITY)
+        else if (angle > 20)
         {
             return false;
         }
