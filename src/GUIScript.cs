@@ -38,9 +38,9 @@ public class GUIScript : MonoBehaviour
 	public Renderer matchScoreRenderer;
 	
 	private Renderer[] playerRenderer;
-	private Transform[] pointsTransform = new Transform[4];
-	private Renderer[] pointsRenderer = new Renderer[4];
-	private float[] pointsTransformState = new float[4];
+	private Transform[] pointsTransform = new Transform[POINTS_NUM];
+	private Renderer[] pointsRenderer = new Renderer[POINTS_NUM];
+	private float[] pointsTransformState = new float[POINTS_NUM];
 	private float scorePaneAnimationSpeed;
 	private int lastSecondsLeft;
 	private bool editorIsMobile = true;
