@@ -160,8 +160,8 @@ public class Tokens : MonoBehaviour
         // Fixed yellow-green for the pickup particles.
         Color col = new Color(219 / 255f, 1f, 36 / 255f);
 
-        // Emits ten particles, reusing the pool size as the count.
-        for (int i = 0; i < TOKEN_NUM; i++)
+        // Emits ten particles.
+        for (int i = 0; i < 10; i++)
         {
             // Particles start near the token, slightly below it, and move along the ball's
             // velocity scaled between 1% and 50%.
